@@ -65,16 +65,15 @@ public class CreatePredefinedArt : MonoBehaviour
 		int minIndex = 0;
 		for (int index = 0; index < paletteColors.Length; index++)
 		{
-			// This writes back into the shared palette array, so zero channels in
-			// Palette.paletteColors are raised to 0.1 after the first call.
-			paletteColors[index] = clampedColor(paletteColors[index]);
+			// Clamped into a local, so the shared palette array keeps its colours.
+			Color paletteColor = clampedColor(paletteColors[index]);
             _color = clampedColor(_color);
 			// Scores each palette entry by how far the sum of per-channel ratios is from 3; an
 			// exact match scores 0. For example, grey 0.5 against palette grey 0.533 gives about
 			// 0.94 per channel, scoring 0.19.
-			float redDiff = (_color.r*255)/(paletteColors[index].r*255);
-			float greenDiff = (_color.g * 255)/(paletteColors[index].g*255);
-			float blueDiff = (_color.b * 255)/(paletteColors[index].b*255);
+			float redDiff = (_color.r*255)/(paletteColor.r*255);
+			float greenDiff = (_color.g * 255)/(paletteColor.g*255);
+			float blueDiff = (_color.b * 255)/(paletteColor.b*255);
 			colorDiffArr[index] = Mathf.Abs(3 - (redDiff + greenDiff + blueDiff));
 			if (colorDiffArr[index] < minVal){ minIndex = index; minVal = Mathf.Min(minVal, colorDiffArr[index]); }
 		}

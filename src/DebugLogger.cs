@@ -16,11 +16,10 @@ public class DebugLogger
 		Debug.Log(message);
 	}
 	/// <summary>
-	/// This is an empty body, so debug-level messages and all overloads routing here produce no
-	/// output.
+	/// Debug-level messages, and all overloads routing here, reach Debug.Log.
 	/// </summary>
 	public static void LogDebug(string message, string tag = "", MonoBehaviour _mObject = null)
-	{ }
+	{ Log(message, tag, _mObject); }
 	/// <summary>
 	/// Retail messages always reach Debug.Log.
 	/// </summary>

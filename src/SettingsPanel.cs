@@ -211,7 +211,7 @@ public class SettingsPanel : MonoBehaviour
 
 	public void ToggleVisualization()
 	{
-		
+		HUD.Instance.isVisualizationModeActive = !HUD.Instance.isVisualizationModeActive;
 	}
 	
 	bool isVisualizationButtonVisible = true;

@@ -129,8 +129,8 @@ public class Toast : MonoBehaviour
 		toastInfo.bgColor = toastTypes[(int)_type].bgColor;
 		toastInfo.textColor = toastTypes[(int)_type].textColor;
 
-		// isImmediate is not read here, so immediate toasts queue like the rest.
-		availableToasts.Add(toastInfo);
+		// An immediate toast goes to the front of the queue.
+		availableToasts.Insert(isImmediate ? 0 : availableToasts.Count, toastInfo);
 	}
 
 	void LateUpdate()

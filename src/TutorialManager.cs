@@ -322,7 +322,7 @@ public class TutorialManager : MonoBehaviour {
 		{
 			// Compares against a start time pushed 30 seconds ahead, so this turns true once those
 			// 30 seconds have passed.
-			return (System.DateTime.Now - PanTimerStartTime).TotalSeconds <= 0;
+			return (System.DateTime.Now - PanTimerStartTime).TotalSeconds >= 0;
 		}
 	}
 
@@ -330,7 +330,7 @@ public class TutorialManager : MonoBehaviour {
 	{
 		get
 		{
-			return (System.DateTime.Now - SkipTimerStartTime).TotalSeconds <= 0;
+			return (System.DateTime.Now - SkipTimerStartTime).TotalSeconds >= 0;
 		}
 	}
 	#endregion
