@@ -65,6 +65,7 @@ public class ScreenTests : SceneTest
         Launch();
         Do("drag -96 0");
         Assert.Equal(54, Camera.main.transform.localPosition.x, 3);
+        Assert.Equal("(54, 49)", TextOf("Coordinates"));
         Assert.False(HUD.Instance.isHudVisible);
         Do("pinch 2");
         Assert.Equal(20, Camera.main.orthographicSize, 3);
