@@ -79,7 +79,7 @@ public class CanvasServer
     /// Adds the request's pixel, if any, to its chunk, then lists every chunk with the pixels
     /// placed after the index that the client holds for it.
     /// </summary>
-    public byte[] Answer(byte[] request)
+    byte[] Answer(byte[] request)
     {
         var reader = new BinaryReader(new MemoryStream(request));
         var reply = new MemoryStream();
