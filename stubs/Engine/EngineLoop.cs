@@ -78,8 +78,10 @@ namespace UnityEngine
             }
             guiLabels.Clear();
             Send("OnGUI");
-            foreach (var gameObject in destroys.ToList()) gameObject.Kill();
+            // What an OnDisable or OnDestroy destroys in turn waits for the next frame.
+            var destroyed = destroys.ToList();
             destroys.Clear();
+            foreach (var gameObject in destroyed) gameObject.Kill();
             touches = new Touch[0];
             keys.Clear();
             guiTap = null;
