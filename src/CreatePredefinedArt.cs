@@ -24,20 +24,25 @@ public class CreatePredefinedArt : MonoBehaviour
 		{
 			if (pixelsToPaint > 0)
 			{
-				pixelsToPaint--;
-				currentXpos++;
-				if (currentXpos > eaicon.width)
-				{
-					currentXpos = 0;
-					currentYPos++;
-				}
 				int cx;
 				int cy;
 				var camPos = Camera.main.transform.localPosition;
 				var chunk = CanvasChunk.GetChunkAndPixel(camPos.x, camPos.y, out cx, out cy);
+				// Holds back too while no chunk is under the camera.
+				if (chunk == null)
+				{
+					return;
+				}
+				pixelsToPaint--;
 				// Offsets from the pixel under the camera; x grows rightward while image rows go
 				// downward on the canvas.
 				chunk.SetPixel(cx + currentXpos, cy - currentYPos, getColorIndex(eaicon.GetPixel(currentXpos, currentYPos)));
+				currentXpos++;
+				if (currentXpos >= eaicon.width)
+				{
+					currentXpos = 0;
+					currentYPos++;
+				}
 				if (pixelsToPaint == 0)
 				{
 					isDrawing = false;
@@ -68,13 +73,13 @@ public class CreatePredefinedArt : MonoBehaviour
 			// Clamped into a local, so the shared palette array keeps its colours.
 			Color paletteColor = clampedColor(paletteColors[index]);
             _color = clampedColor(_color);
-			// Scores each palette entry by how far the sum of per-channel ratios is from 3; an
+			// Scores each palette entry by how far each per-channel ratio is from 1; only an
 			// exact match scores 0. For example, grey 0.5 against palette grey 0.533 gives about
 			// 0.94 per channel, scoring 0.19.
 			float redDiff = (_color.r*255)/(paletteColor.r*255);
 			float greenDiff = (_color.g * 255)/(paletteColor.g*255);
 			float blueDiff = (_color.b * 255)/(paletteColor.b*255);
-			colorDiffArr[index] = Mathf.Abs(3 - (redDiff + greenDiff + blueDiff));
+			colorDiffArr[index] = Mathf.Abs(1 - redDiff) + Mathf.Abs(1 - greenDiff) + Mathf.Abs(1 - blueDiff);
 			if (colorDiffArr[index] < minVal){ minIndex = index; minVal = Mathf.Min(minVal, colorDiffArr[index]); }
 		}
 		DebugLogger.LogDebug("ColorIndex : "+minIndex+" | Color : "+_color.r + ":" + _color.g + ":" + _color.b + " | realColor : " + paletteColors[minIndex].r + ":" + paletteColors[minIndex].g + ":" + paletteColors[minIndex].b, this);

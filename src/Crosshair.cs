@@ -6,8 +6,9 @@ public class Crosshair : MonoBehaviour {
     SpriteRenderer renderer;
 
     float dpiFactor {
-        // Scales against a 96-dpi baseline; a 192-dpi screen doubles the crosshair size.
-        get { return Screen.dpi / 96f; }
+        // Scales against a 96-dpi baseline; a 192-dpi screen doubles the crosshair size, and an
+        // unknown dpi (0) keeps the baseline.
+        get { return Screen.dpi > 0 ? Screen.dpi / 96f : 1f; }
     }
 
     void OnEnable() {

@@ -88,6 +88,13 @@ public class HUD : MonoBehaviour
         CameraController.OnPinchZoom_Listener += OnZoomOrPinch;
     }
 
+    void OnDisable()
+    {
+        confirmButton.onClick.RemoveListener(OnConfirmSelected);
+        showAdsButton.onClick.RemoveListener(OnShowAdsClicked);
+        CameraController.OnPinchZoom_Listener -= OnZoomOrPinch;
+    }
+
     void OnZoomOrPinch()
     {
         isVisualizationModeActive = false;

@@ -68,6 +68,10 @@ public class SettingsPanel : MonoBehaviour
 	/// </summary>
 	void LateUpdate()
 	{
+		if (Grid.Instance == null)
+		{
+			return;
+		}
 		if (Grid.Instance.isZoomSuitableForGrid)
 		{
 			ShowVisualization();

@@ -166,8 +166,8 @@ public class Toast : MonoBehaviour
 		get
 		{
 			return
-				!GetComponent<Animator>().IsInTransition(0) ||
-				GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime < 1
+				!GetComponent<Animator>().IsInTransition(0) &&
+				GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime >= 1
 				;
 		}
 	}

@@ -273,9 +273,7 @@ public class TutorialManager : MonoBehaviour {
 						HUD.Instance.showAdsButton.onClick.AddListener(OnskipAdsSelected);
 						CameraController.OnTouchLifted_Listener += OnskipAdsSelected;
 					}
-					// Stays true, so returning after a HUD hide never adds the skip listeners
-					// again.
-					isTutorialHiddenForVisualization = true;
+					isTutorialHiddenForVisualization = false;
 					
 					break;
 				case 4:

@@ -78,12 +78,17 @@ public class CanvasTests : SceneTest
         var palette = (Color[])Palette.Instance.paletteColors.Clone();
         var art = Object.FindObjectOfType<CreatePredefinedArt>();
         art.eaicon = new Texture2D(2, 2);
+        art.eaicon.SetPixel(0, 0, new Color(0, 0.5f, 1));
         art.eaicon.SetPixel(1, 0, new Color(0, 0, 0.92f));
         art.eaicon.SetPixel(0, 1, new Color(0.9f, 0, 0));
         art.eaicon.SetPixel(1, 1, new Color(1, 1, 1));
+        var crosshair = Camera.main.transform.localPosition;
+        Camera.main.transform.localPosition = new Vector3(-5, 50, -10);
         Player.Do("tap Draw Ea Icon");
+        Frames(30);
+        Camera.main.transform.localPosition = crosshair;
         for (int i = 0; i < 30 && server.chunks[0].history.Count < 4; i++) Sync(1);
-        Assert.Equal("(51, 50, 14) (52, 50, 14) (50, 49, 6) (51, 49, 1)", string.Join(" ", server.chunks[0].history));
+        Assert.Equal("(50, 50, 13) (51, 50, 14) (50, 49, 6) (51, 49, 1)", string.Join(" ", server.chunks[0].history));
         Assert.Equal(palette, Palette.Instance.paletteColors);
     }
 }

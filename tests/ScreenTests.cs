@@ -146,9 +146,10 @@ public class ScreenTests : SceneTest
     public void BackAsksFirstAndQuitsWhenPressedAgainWithinTwoSeconds()
     {
         Launch();
+        Frames(5);
         Do("back");
         Assert.Equal("PRESS BACK ONE MORE TIME TO QUIT", TextOf("Message"));
-        Frames(1, 2);
+        Frames(3, 1);
         Do("back");
         Assert.Equal("ToastAppear", Object.FindObjectOfType<Toast>().GetComponent<Animator>().state);
         Assert.False(EngineLoop.quit);
@@ -160,17 +161,18 @@ public class ScreenTests : SceneTest
     public void ToastsShowOneAtATimeImmediateOnesFirstInTheirTypesColours()
     {
         Launch();
+        Frames(5);
         Toast.DisplayToast("first", Toast.ToastTypes.Warning);
         Toast.DisplayToast("second", Toast.ToastTypes.Info);
         Toast.DisplayToastImmediate("now", Toast.ToastTypes.Info);
         Frames(1);
         Assert.Equal("now", TextOf("Message"));
-        Frames(1, 1);
+        Frames(22);
         Assert.Equal("now", TextOf("Message"));
-        Frames(1, 1);
+        Frames(5);
         var toast = Object.FindObjectOfType<Toast>();
         Assert.Equal(("first", toast.toastTypes[0].bgColor), (TextOf("Message"), toast.BgImage.color));
-        Frames(1, 2);
+        Frames(30);
         Assert.Equal("second", TextOf("Message"));
     }
 
