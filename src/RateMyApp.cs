@@ -13,9 +13,8 @@ public class RateMyApp : MonoBehaviour
 
     public static void CallRateMyApp()
     {
-        string url = string.Empty;
         // Always uses the Android store link; the iOS constants are not used here.
-        url = RateAppURL_Android;
+        string url = RateAppURL_Android;
         if (!string.IsNullOrEmpty(url))
         {
             DebugLogger.LogDebug("ReviewReminder-Launch Rate And Review : " + url, "RateMyApp");

@@ -121,8 +121,7 @@ public class Toast : MonoBehaviour
 
 	void SetDisplayToast(string _message, ToastTypes _type, bool isImmediate = false)
 	{
-		ToastInfo toastInfo;
-		toastInfo = new ToastInfo();
+		ToastInfo toastInfo = new ToastInfo();
 		toastInfo.message = _message;
 		// Indexes toastTypes by the enum value, so the array needs an entry per type or this
 		// throws.
@@ -153,8 +152,7 @@ public class Toast : MonoBehaviour
 
 		for (int i = 0; i < toastTypes.Length; i++)
 		{
-			ToastTypesInfo toastType = new ToastTypesInfo();
-			toastTypes[i] = toastType;
+			toastTypes[i] = new ToastTypesInfo();
 			toastTypes[i].TypeName = ((ToastTypes)i).ToString();
 		}
 	}
