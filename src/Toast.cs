@@ -148,7 +148,7 @@ public class Toast : MonoBehaviour
 	[ExecuteInEditMode]
 	public void RefreshToastTypes()
 	{
-		toastTypes = new ToastTypesInfo[2];
+		toastTypes = new ToastTypesInfo[(int)ToastTypes.End];
 
 		for (int i = 0; i < toastTypes.Length; i++)
 		{

@@ -276,7 +276,7 @@ public class TutorialManager : MonoBehaviour {
 					isTutorialHiddenForVisualization = false;
 					
 					break;
-				case 4:
+				case TotalNoOfTutorails:
 					DestroyTutorialManager();
 					break;
 			}
